@@ -98,7 +98,7 @@ public class GameOverTimeAttackUI : MonoBehaviour
     {
         // The login popup appears only when achievements were earned this run and the player is
         // not logged in to the leaderboard.
-        if (Singleton<AchievementsManager>.Instance.achievementsInRun.Count > 0 && !Singleton<LeaderboardManager>.Instance.IsLoggedIn())
+        if (Singleton<AchievementsManager>.Instance.achievementInRun && !Singleton<LeaderboardManager>.Instance.IsLoggedIn())
         {
             loginAchievementPopup = Instantiate(loginAchievementPopupPrefab) as GameObject;
         }

@@ -67,18 +67,18 @@ public class InputManager : Singleton<InputManager>
     }
 
     /// <summary>
-    /// Valid only with exactly two moving touches; with one, the second input keeps its last value.
+    /// Valid only with exactly two touches down; with one, the second input keeps its last value.
     /// </summary>
     bool GetFrontTouchInfo() {
         int numValidTouches = 0;
 
-        // find first 2 touch events, ignoring cancelled/stationary touches
+        // find first 2 touch events, ignoring cancelled/ended touches
         for (int i=0; i<Input.touchCount; ++i)
         {
             Touch touch = Input.GetTouch(i);
 
-            // Stationary touches are skipped, so two fingers held still count as no input.
-            if (touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Stationary)
+            // Ended touches are skipped, so a lifted finger stops counting in the frame it lifts.
+            if (touch.phase != TouchPhase.Canceled && touch.phase != TouchPhase.Ended)
             {
                 ++numValidTouches;
                 if (numValidTouches == 1)

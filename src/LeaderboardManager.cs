@@ -277,8 +277,8 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
 
     void CacheScore(string ID, int score)
     {
-        // only cache if new score is better
-        if (SecurePrefs.ReadInt(ID, 0) < score)
+        // only cache if new score is better, as the current mode ranks scores (lower times win in time attack)
+        if (ModeManager.Instance.current.IsBetterScore(score, SecurePrefs.ReadInt(ID, 0)))
         {
             Debug.Log(string.Format("Cache score for leaderboard {0}: {1}", ID, score));
             Cache(cachedLeaderboardIDsKey, ID, score);

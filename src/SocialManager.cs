@@ -22,14 +22,45 @@ public class SocialManager : Singleton<SocialManager>
 		return string.Join(" ", new string[] { scoreBrag, twitterHashTag, storeLink, gifLink });
 	}
 
+    public string userName {
+        get { return TwitterClient.UserName; }
+    }
+
+    /// <summary>
+    /// The brag with the hashtag, and with the store and picture links when withLinks is set.
+    /// </summary>
+    public string FinalizeTweet(string scoreBrag, bool withLinks) {
+        if (!withLinks)
+            return string.Join(" ", new string[] { scoreBrag, twitterHashTag });
+
+        return string.Join(" ", new string[] { scoreBrag, twitterHashTag, AppStoreManager.Instance.storeLink, gifLink });
+    }
+
+    public bool IsLoggedIn() {
+        return TwitterClient.IsLoggedIn;
+    }
+
+    public void Login(System.Action<bool> callback) {
+        TwitterClient.Login(callback);
+    }
+
+    public void Logout() {
+        TwitterClient.Logout();
+    }
+
+    public void PostToTwitter(string text) {
+        if (!TwitterClient.Post(text))
+            Debug.LogWarning("Tweet not posted: not signed in");
+    }
+
     public void FollowUs() {
         Application.OpenURL("twitter://user?screen_name=" + followUser);
     }
     
     public void ShowShareUI() {
-        // Uses the recording share dialog when a RecordingManager exists, and plain text sharing
-        // otherwise.
-        if (RecordingManager.Exists)
+        // Uses the recording share dialog when a RecordingManager exists with recording enabled,
+        // and plain text sharing otherwise.
+        if (RecordingManager.Exists && RecordingManager.Instance.recordingEnabled)
         {
             RecordingManager.Instance.ShowSharingDialog();
         } else {

@@ -32,6 +32,16 @@ public class TutorialManager : Singleton<TutorialManager> {
 	}
 	#endregion
 
+	public bool HasTutorial (string name) {
+		return Array.Exists(tutorialList, (TutorialInfo x) => x.name == name);
+	}
+
+	public bool IsTutorialSeen (string name) {
+		// An unknown name counts as not seen.
+		TutorialInfo info = Array.Find(tutorialList, (TutorialInfo x) => x.name == name);
+		return info != null && info.isSeen;
+	}
+
 	public GameObject ShowTutorialIfNew (string name) {
 		// Null is returned for an unknown name, an already-seen tutorial or a missing prefab.
 		TutorialInfo info = Array.Find(tutorialList, (TutorialInfo x) => {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Tracks lifetime counters, saves them through SecurePrefs, and fires or queues achievements by
 /// name. A name already in achievedAchievements is never submitted again.
 /// </summary>
-public class AchievementManager : Singleton<AchievementManager> {
+public class AchievementsManager : Singleton<AchievementsManager> {
 	
 	[SerializeField]
 	float	targetTotalDistance = 1000;
@@ -134,7 +134,7 @@ public class AchievementManager : Singleton<AchievementManager> {
 				}
 				Debug.Log(string.Format("Unlocking achievement \"{0}\"", info.name));
 			}
-			Singleton<LeaderboardManager>.Instance.SubmitAchievement(info.achievementID, percant);
+			Singleton<LeaderboardManager>.Instance.SubmitAchievement(info.achievementID, percant, info.steps);
 		}
 	}
 
@@ -160,9 +160,13 @@ public class AchievementManager : Singleton<AchievementManager> {
 				}
 				Debug.Log(string.Format("queuing achievement \"{0}\"", info.name));
 			}
-			Singleton<LeaderboardManager>.Instance.CacheAchievement(info.achievementID, percant);
+			Singleton<LeaderboardManager>.Instance.CacheAchievement(info.achievementID, percant, info.steps);
 		}
 	}
+	public AchievementInfo[] GetAchievementDefinitions () {
+		return achievements;
+	}
+
 	void HandleGameResetEvent () {
 		// A reset drops unsaved progress by reloading the last saved values.
 		LoadSettings();
