@@ -49,8 +49,14 @@ public class SocialManager : Singleton<SocialManager>
     }
 
     public void PostToTwitter(string text) {
-        if (!TwitterClient.Post(text))
-            Debug.LogWarning("Tweet not posted: not signed in");
+        // Posting signs in first when nobody is signed in.
+        if (IsLoggedIn())
+            TwitterClient.Post(text);
+        else
+            Login(delegate(bool success) {
+                if (success)
+                    TwitterClient.Post(text);
+            });
     }
 
     public void FollowUs() {
