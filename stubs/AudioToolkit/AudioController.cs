@@ -11,15 +11,9 @@ public class AudioObject
 public static class AudioController
 {
     static readonly Dictionary<string, float> volumes = new Dictionary<string, float>();
-    static GameObject life; // under the prefab root, so an engine reset destroys it and the volumes go back to 1
 
-    static void Fresh()
-    {
-        if (life != null) return;
-        life = new GameObject("AudioController state");
-        life.transform.SetParent(Engine.PrefabRoot.transform, false);
-        volumes.Clear();
-    }
+    // An engine reset puts the volumes back to 1.
+    static AudioController() { Engine.ResetEvent += volumes.Clear; }
 
     public static AudioObject Play(string audioID)
     {
@@ -35,14 +29,12 @@ public static class AudioController
 
     public static float GetCategoryVolume(string name)
     {
-        Fresh();
         float volume;
         return volumes.TryGetValue(name, out volume) ? volume : 1f;
     }
 
     public static void SetCategoryVolume(string name, float volume)
     {
-        Fresh();
         volumes[name] = volume;
     }
 }

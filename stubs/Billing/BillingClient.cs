@@ -6,27 +6,19 @@ using UnityEngine;
 public static class BillingClient
 {
     static readonly List<string> owned = new List<string>();
-    static GameObject life; // under the prefab root, so an engine reset destroys it and clears what tests marked
 
-    static void Fresh()
-    {
-        if (life != null) return;
-        life = new GameObject("BillingClient state");
-        life.transform.SetParent(Engine.PrefabRoot.transform, false);
-        owned.Clear();
-    }
+    // An engine reset clears what tests marked.
+    static BillingClient() { Engine.ResetEvent += owned.Clear; }
 
     // Always reachable: answers (true, the owned product ids).
     public static void Initialise(Action<bool, string[]> ownedCallback)
     {
-        Fresh();
         if (ownedCallback != null) ownedCallback(true, owned.ToArray());
     }
 
     // Answers (true, "") for a product marked owned, else (false, "not paid").
     public static void Purchase(string productId, Action<bool, string> callback)
     {
-        Fresh();
         bool paid = owned.Contains(productId);
         Debug.Log("store: purchase " + productId + (paid ? " owned" : " not paid"));
         if (callback != null) callback(paid, paid ? "" : "not paid");
@@ -35,7 +27,6 @@ public static class BillingClient
     // Answers the owned product ids (none unless a test marked some).
     public static void Restore(Action<string[]> callback)
     {
-        Fresh();
         Debug.Log("store: restore found " + (owned.Count == 0 ? "nothing" : string.Join(", ", owned)));
         if (callback != null) callback(owned.ToArray());
     }
@@ -43,7 +34,6 @@ public static class BillingClient
     // For tests only: the store answers that this product is paid for.
     public static void MarkOwned(string productId)
     {
-        Fresh();
         if (!owned.Contains(productId)) owned.Add(productId);
     }
 }

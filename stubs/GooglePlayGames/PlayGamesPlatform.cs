@@ -27,7 +27,9 @@ namespace GooglePlayGames
         }
 
         static PlayGamesPlatform instance;
-        static GameObject life; // under the prefab root: an engine reset destroys it, and the next Instance is fresh
+        // An engine reset drops the platform, so the next Instance is fresh.
+        static PlayGamesPlatform() { Engine.ResetEvent += delegate { instance = null; }; }
+
         public static bool DebugLogEnabled { get; set; }
 
         readonly LocalPlayer player = new LocalPlayer();
@@ -37,16 +39,13 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance
         {
-            get { if (instance == null || life == null) InitializeInstance(null); return instance; }
+            get { if (instance == null) InitializeInstance(null); return instance; }
         }
 
         // A fresh platform: nobody signed in, nothing reported.
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
             instance = new PlayGamesPlatform();
-            if (life != null) return;
-            life = new GameObject("PlayGamesPlatform state");
-            life.transform.SetParent(Engine.PrefabRoot.transform, false);
         }
 
         public static PlayGamesPlatform Activate()

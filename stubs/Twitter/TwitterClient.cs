@@ -7,22 +7,15 @@ public static class TwitterClient
     public const string LocalUserName = "player";
 
     static bool loggedIn;
-    static GameObject life; // under the prefab root, so an engine reset destroys it and signs out
 
-    static void Fresh()
-    {
-        if (life != null) return;
-        life = new GameObject("TwitterClient state");
-        life.transform.SetParent(Engine.PrefabRoot.transform, false);
-        loggedIn = false;
-    }
+    // An engine reset signs out.
+    static TwitterClient() { Engine.ResetEvent += delegate { loggedIn = false; }; }
 
-    public static bool IsLoggedIn { get { Fresh(); return loggedIn; } }
+    public static bool IsLoggedIn { get { return loggedIn; } }
     public static string UserName { get { return IsLoggedIn ? LocalUserName : ""; } }
 
     public static void Login(Action<bool> callback)
     {
-        Fresh();
         loggedIn = true;
         Debug.Log("twitter: signed in as " + LocalUserName);
         if (callback != null) callback(true);
@@ -30,7 +23,6 @@ public static class TwitterClient
 
     public static void Logout()
     {
-        Fresh();
         loggedIn = false;
         Debug.Log("twitter: signed out");
     }

@@ -40,6 +40,9 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { Input.Press(key); }
         public static void PressKey(string name) { Input.Press(Input.KeyFromName(name)); }
 
+        // Raised at the end of Reset, so stand-ins that keep static state start clean too.
+        public static event Action ResetEvent;
+
         public static void Reset()
         {
             foreach (var g in objects)
@@ -57,6 +60,7 @@ namespace UnityEngine
             QuitRequested = false;
             Social.Active = null;
             PlayerPrefs.Unload();
+            if (ResetEvent != null) ResetEvent();
         }
 
         public static void Step(float unscaledDeltaTime)
