@@ -185,7 +185,8 @@ namespace Host
             return string.Join("/", Names(g));
         }
 
-        // The screen: every active text, button, bar, slider, toggle, text field and star row, after a line on the game's state.
+        // The screen: every active text, button, bar, slider, toggle, text field and star row, with the tween event last played on it,
+        // after a line on the game's state.
         public void Show()
         {
             output.WriteLine("  " + Status());
@@ -213,8 +214,21 @@ namespace Host
                     var sprites = (tk2dSprite[])typeof(TimeAttackModeHUD).GetField("stars", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hud);
                     line += "  [star sizes" + string.Concat(sprites.Select(x => " " + F(x.scale.x))) + "]";
                 }
-                if (line.Length > 0) output.WriteLine("  " + PathOf(g) + line);
+                if (line.Length > 0) output.WriteLine("  " + PathOf(g) + line + Tween(g));
             }
+        }
+
+        // The tween event that the object, or its nearest ancestor holding tween events, played last ("In", "Out" …), if any.
+        static string Tween(GameObject g)
+        {
+            for (Transform t = g.transform; t != null; t = t.parent)
+            {
+                var events = t.GetComponents<iTweenEvent>();
+                if (events.Length == 0) continue;
+                var last = events.OrderBy(e => e.playOrder).Last();
+                return last.playOrder > 0 ? "  [tween " + last.tweenName + "]" : "";
+            }
+            return "";
         }
 
         // Where the drawn line crosses the screen height y, in pixels (viewport points times the screen size).

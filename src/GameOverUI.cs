@@ -79,13 +79,14 @@ public class GameOverUI : MonoBehaviour
 
     IEnumerator EnableInputs()
     {
+        yield return new WaitForSeconds(enableDelay);
         // The login popup appears only when achievements were earned this run and the player is
-        // not logged in to the leaderboard.
+        // not logged in to the leaderboard. It is checked after the delay, once the game-over
+        // event that opened this screen has also reached the achievements.
         if (Singleton<AchievementsManager>.Instance.achievementInRun && !Singleton<LeaderboardManager>.Instance.IsLoggedIn())
         {
             loginAchievementPopup = Instantiate(loginAchievementPopupPrefab) as GameObject;
         }
-        yield return new WaitForSeconds(enableDelay);
         inputGuard.SetActive(false);
     }
 }

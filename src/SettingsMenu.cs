@@ -35,6 +35,7 @@ public class SettingsMenu : MonoBehaviour {
 		closeButton.OnClick += HandleCloseButtonClicked;
 		logoutButton.OnClick += HandleLogoutButtonClicked;
 		restoreButton.OnClick += HandleRestoreButtonClicked;
+		Singleton<GameManager>.Instance.GameResetEvent += HandleGameResetEvent;
 	}
 
 	/// <summary>
@@ -48,6 +49,14 @@ public class SettingsMenu : MonoBehaviour {
 		musicVolumeOption.Value = AudioController.GetCategoryVolume ("Music");
 		sfxVolumeOption.Value = AudioController.GetCategoryVolume ("SFX");
 
+		vibrateOption.IsOn = Singleton<GameManager>.Instance.allowVibration;
+		showWarningOption.IsOn = Singleton<GameManager>.Instance.showGameWarnings;
+	}
+
+	/// <summary>
+	/// A confirmed reset shows the reloaded toggles, so that closing saves them rather than the old ones.
+	/// </summary>
+	void HandleGameResetEvent () {
 		vibrateOption.IsOn = Singleton<GameManager>.Instance.allowVibration;
 		showWarningOption.IsOn = Singleton<GameManager>.Instance.showGameWarnings;
 	}

@@ -22,9 +22,8 @@ namespace Tests
         // Most tests start past the first-run tutorials; Launch(tutorials: true) brings them back.
         protected Game()
         {
-            Directory.CreateDirectory(Dir);
             Console.SetOut(Log);
-            Application.persistentDataPath = Dir;
+            Program.Open(Dir);
             foreach (var t in tutorials) SecurePrefs.SaveBool("tut" + t, true);
             Launch();
         }
@@ -33,6 +32,7 @@ namespace Tests
         {
             Engine.Reset();
             Console.SetOut(console);
+            Directory.SetCurrentDirectory(Path.GetTempPath());
             try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
 
@@ -161,13 +161,6 @@ namespace Tests
         {
             string file = Path.Combine(Dir, "playerprefs.txt");
             File.WriteAllLines(file, File.ReadAllLines(file).Select(l => l.Split('\t')[1] == key ? l.Substring(0, l.LastIndexOf('\t') + 1) + value : l));
-        }
-
-        // Whether the named iTween event (e.g. "In", "Out") is playing on the object at PATH.
-        protected static bool Tweening(string path, string tween)
-        {
-            var g = Commands.Objects().First(o => Commands.PathOf(o).EndsWith(path));
-            return g.GetComponents<iTween>().Any(t => t.isRunning && t._name.StartsWith("iTweenEvent_" + tween + "_"));
         }
     }
 }

@@ -100,7 +100,8 @@ namespace Tests
             Assert.Contains("connection Full", Status());
         }
 
-        // Job 6: Infinite drains the charge while apart until game over; time, new best or old best; best saved, score cached; Retry, Back.
+        // Job 6: Infinite drains the charge while apart until game over; time, new best or old best; best saved, score cached;
+        // the sign-in popup after a run that unlocked an achievement while signed out; Retry, Back.
         [Fact]
         public void GameOver()
         {
@@ -117,6 +118,7 @@ namespace Tests
             Assert.Equal("\"New best!\"", At("GameOver/results/newBest"));
             Assert.StartsWith("00:06.", Clock("GameOver/results/time"));
             Assert.Equal(best, SecurePrefs.ReadFloat("Infinite_Score"));
+            Assert.Equal("\"Sign in to keep the achievements you earned.\"", At("LoginPopup/message"));
             Assert.Contains("Cache score for leaderboard leaderboard_infinite: " + (int)(best * 1000), log);
             Do("click GameOver/retryButton");
             Assert.Equal(GameState.Start, State);
@@ -124,6 +126,7 @@ namespace Tests
             Do("wait 5");
             Assert.Equal(GameState.GameOver, State);
             Assert.Null(At("GameOver/results/newBest"));
+            Assert.Null(At("LoginPopup/message"));
             Assert.StartsWith("00:06.", Clock("GameOver/results/best"));
             Do("key Back");
             Assert.Equal(GameState.Menu, State);
@@ -144,15 +147,15 @@ namespace Tests
             Assert.Equal(GameManager.Instance.time / levels[1].startTime, Bar("GameOver/levelProgress"), 1);
             Do("click GameOver/retryButton");
             StartPlay();
-            Assert.Equal("\"" + levels[0].caption + "\"", At("InfiniteHUD/levelComplete/caption"));
+            Assert.Equal("\"" + levels[0].caption + "\"  [tween In]", At("InfiniteHUD/levelComplete/caption"));
             Hold(levels[1].startTime - 0.5f);
             Assert.EndsWith("(1.00,0.60,0.00)", At("InfiniteHUD/time/seconds"));
             Hold(1);
-            Assert.Equal("\"" + levels[1].caption + "\"", At("InfiniteHUD/levelComplete/caption"));
+            Assert.Equal("\"" + levels[1].caption + "\"  [tween In]", At("InfiniteHUD/levelComplete/caption"));
             Assert.DoesNotContain("(", At("InfiniteHUD/time/seconds"));
             Assert.InRange(Bar("InfiniteHUD/progressBar"), 0.001f, 0.1f);
             Hold(levels.Last().startTime - GameManager.Instance.time + 0.5f);
-            Assert.Equal("\"" + levels.Last().caption + "\"", At("InfiniteHUD/levelComplete/caption"));
+            Assert.Equal("\"" + levels.Last().caption + "\"  [tween In]", At("InfiniteHUD/levelComplete/caption"));
             Assert.Equal("[bar 1.00]", At("InfiniteHUD/progressBar"));
             WaitToEnd();
             Assert.Equal("\"Game complete!\"", At("GameOver/levelProgress/gameComplete"));
@@ -175,7 +178,7 @@ namespace Tests
             Assert.Equal(new[] { "\"2-1\"", "\"2-2\"" }, All("LevelButton/title"));
             Assert.Equal(new[] { "[button, no input]", "[button, no input]" }, All("levels/LevelButton"));
             Do("click TimeAttackMenu/leftButton", "click LevelButton#1");
-            Assert.Equal("\"Level 1-1\"", At("GameStart/level/name"));
+            Assert.Equal("\"Level 1-1\"  [tween In]", At("GameStart/level/name"));
             StartPlay();
             var handler = ModeManager.Instance.GetHandler<TimeAttackModeHandler>();
             Hold(handler.GetMinimumTime(handler.level) / 2);
@@ -185,9 +188,10 @@ namespace Tests
             Assert.Equal("\"Finished\"", At("GameOver/title"));
             Wait(2);
             Assert.StartsWith("[stars 1.00 1.00", At("GameOver/stars/starDisplay"));
+            Assert.NotNull(At("LoginPopup/message"));
             Assert.EndsWith("[button]", At("GameOver/nextButton"));
             Do("click GameOver/nextButton");
-            Assert.Equal("\"Level 1-2\"", At("GameStart/level/name"));
+            Assert.Equal("\"Level 1-2\"  [tween In]", At("GameStart/level/name"));
             Do("key Back", "click Pause/endGameButton", "wait 1");
             Assert.Equal(new[] { "[button]", "[button]", "[button, no input]" }, All("levels/LevelButton"));
             Assert.StartsWith("[stars 1.00 1.00", At("LevelButton/starDisplay"));
@@ -219,7 +223,8 @@ namespace Tests
             Assert.Equal("\"Infinite\"", At("MainMenu/modeText"));
         }
 
-        // Job 10: volumes apply at once; toggles saved on close and back on the next start; Reset and Logout after a confirm; Restore.
+        // Job 10: volumes apply at once; toggles saved on close and back on the next start; Reset (its defaults shown and
+        // saved) and Logout after a confirm; Restore.
         [Fact]
         public void Settings()
         {
@@ -236,8 +241,12 @@ namespace Tests
             Do("click Settings/resetButton");
             Assert.StartsWith("\"This will reset all game settings", At("ConfirmDialogue/message"));
             Do("click ConfirmDialogue/confirmButton");
-            Assert.True(GameManager.Instance.allowVibration && GameManager.Instance.showGameWarnings);
             Assert.Equal(0f, ScoreManager.Instance.GetBestScore("Infinite"));
+            Do("click Settings/closeButton");
+            Launch();
+            Do("click MainMenu/settingsButton");
+            Assert.Equal("[toggle on]", At("Settings/vibrate"));
+            Assert.Equal("[toggle on]", At("Settings/warnings"));
             Do("click Settings/closeButton", "click socialButtons/leaderboardsButton", "click MainMenu/settingsButton");
             Assert.True(LeaderboardManager.Instance.IsLoggedIn());
             Do("click Settings/logoutButton", "click ConfirmDialogue/confirmButton");
@@ -273,11 +282,11 @@ namespace Tests
             Do("click InfiniteHelp/closeButton", "touch 180 960 900 960");
             StartPlay();
             Hold(0.5f);
-            Assert.Equal("\"Connected\"", At("MovementTutorial/banner/text"));
+            Assert.Equal("\"Connected\"  [tween BottomIn]", At("MovementTutorial/banner/text"));
             Hold(0.5f, 20, 1060);
-            Assert.Equal("\"Too far apart\"", At("MovementTutorial/banner/text"));
+            Assert.Equal("\"Too far apart\"  [tween BottomIn]", At("MovementTutorial/banner/text"));
             Do("lift", "wait 0.2");
-            Assert.Equal("\"Quick, Reconnect\"", At("MovementTutorial/banner/text"));
+            Assert.Equal("\"Quick, Reconnect\"  [tween BottomIn]", At("MovementTutorial/banner/text"));
             Do("click MovementTutorial/playButton");
             Assert.Equal(GameState.Start, State);
             StartPlay();
@@ -285,9 +294,9 @@ namespace Tests
             HitLine();
             Hold(1);
             Assert.Equal(GameState.Pause, State);
-            Assert.Equal("\"Line hit! Let go of the screen\"", At("LineHitTutorial/first"));
+            Assert.Equal("\"Line hit! Let go of the screen\"  [tween FirstIn]", At("LineHitTutorial/first"));
             Do("lift", "wait 0.5");
-            Assert.True(Tweening("LineHitTutorial/second", "SecondIn"));
+            Assert.EndsWith("[tween SecondIn]", At("LineHitTutorial/second"));
             Hold(3);
             Assert.Equal(GameState.Play, State);
             Assert.Null(At("LineHitTutorial/first"));
@@ -306,14 +315,14 @@ namespace Tests
             StartPlay();
             Hold(1);
             Do("lift", "wait 0.1");
-            Assert.Equal(warnings ? "\"Hold on! Keep both fingers down\"" : "\"\"", At("warnings/text"));
+            Assert.Equal(warnings ? "\"Hold on! Keep both fingers down\"  [tween In]" : "\"\"", At("warnings/text"));
             Wait(0.5f);
             Hold(0.1f);
-            Assert.Equal(warnings, Tweening("warnings", "Out"));
+            Assert.Equal(warnings ? "\"Hold on! Keep both fingers down\"  [tween Out]" : "\"\"", At("warnings/text"));
             Hold(0.5f);
             HitLine();
             Wait(0.1f);
-            Assert.Equal(warnings ? "\"Line hit! Let go and try again\"" : "\"\"", At("warnings/text"));
+            Assert.Equal(warnings ? "\"Line hit! Let go and try again\"  [tween In]" : "\"\"", At("warnings/text"));
         }
 
         // Job 14: game overs, distance and hits are counted and saved; Doppled fires, FarAway is queued; cached while signed out, sent on sign-in.
@@ -384,11 +393,11 @@ namespace Tests
             Assert.Contains("store: purchase FullVersion not paid", Do("click store/buyButton"));
             Assert.NotNull(At("store/buyButton"));
             Do("click MainMenu/playButton", "frames 2");
-            Assert.True(Tweening("store/buyButton", "Out"));
+            Assert.EndsWith("[tween Out]", At("store/buyButton"));
             StartPlay();
             Until(() => State == GameState.GameOver);
             Host.Frames(2);
-            Assert.True(Tweening("store/buyButton", "In"));
+            Assert.EndsWith("[tween In]", At("store/buyButton"));
             BillingClient.MarkOwned("FullVersion");
             Do("click store/buyButton");
             Assert.Null(At("store/buyButton"));
@@ -446,7 +455,8 @@ namespace Tests
             Assert.Equal("\"Kamcord is not supported on your device\"", At("MessageDialogue/message"));
         }
 
-        // Job 21: the screenshot key writes numbered screenshots; the debug overlay shows the frame rate and cycles the lights.
+        // Job 21: the screenshot key writes numbered screenshots, numbered on after a new start; the debug overlay shows the frame
+        // rate and cycles the lights.
         [Fact]
         public void DebugTools()
         {
@@ -458,6 +468,8 @@ namespace Tests
             Assert.DoesNotContain("light on", Status());
             Do("click debug/lightsButton");
             Assert.EndsWith("light on", Status());
+            Launch();
+            Assert.Contains("ScreenShot: screenshot3.png", Do("key S", "frames 1"));
         }
 
         // Job 22: saved values changed outside the game read back as failed: the saved mode and best time are ignored.

@@ -1,10 +1,14 @@
-// Stand-in for the iTween animation plugin and its visual-editor events: a played event runs a named tween for its time; nothing moves.
+// Stand-in for the iTween animation plugin and its visual-editor events: a played event runs a named tween for its time and
+// is marked as the latest played; nothing moves.
 using UnityEngine;
 
 public class iTweenEvent : MonoBehaviour
 {
     public string tweenName = "";
     public float time = 1f; // seconds of scaled time
+    public int playOrder; // 0 until played; a later play has a higher number
+
+    static int plays;
 
     public string internalName { get { return "iTweenEvent_" + tweenName + "_" + GetInstanceID(); } }
 
@@ -19,6 +23,7 @@ public class iTweenEvent : MonoBehaviour
     // Starts (or restarts) this event's tween: an iTween named internalName, running for time.
     public void Play()
     {
+        playOrder = ++plays;
         string id = internalName;
         iTween tween = System.Array.Find(GetComponents<iTween>(), t => t._name == id && t.isRunning);
         if (tween == null) tween = gameObject.AddComponent<iTween>();
