@@ -726,7 +726,7 @@ namespace Host
         }
 
         // Set(target, "field", value, "field", value ...)
-        static void Set(object target, params object[] pairs)
+        public static void Set(object target, params object[] pairs)
         {
             for (int i = 0; i < pairs.Length; i += 2)
             {

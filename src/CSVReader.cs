@@ -29,9 +29,8 @@ public class CSVReader
 		{
 			"\n"[0]
 		}).ToList<string>();
-		// Files of two or fewer lines load nothing, so a header plus one row with no trailing
-		// newline yields no data.
-		if (list.Count <= 2)
+		// A file needs a header line and at least one more line to hold data.
+		if (list.Count < 2)
 		{
 			return;
 		}

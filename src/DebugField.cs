@@ -34,7 +34,7 @@ public class DebugField : MonoBehaviour
 		if (property != null)
 			GetValue = ()=>property.GetValue(targetBehaviour, null);
 		else
-			GetValue = ()=>type.GetField(fieldName).GetValue(null);
+			GetValue = ()=>type.GetField(fieldName).GetValue(targetBehaviour);
 		
 		while (true)
 		{

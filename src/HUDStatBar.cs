@@ -107,16 +107,19 @@ public class HUDStatBar : MonoBehaviour
 
 	private void UpdateBar()
 	{
-		// Moving anchors are re-read every update; static ones keep the values taken in Start.
+		// Moving anchors are re-read every update; static ones keep the values taken in Start. A
+		// reversed bar takes each anchor at the other end, as Start swapped them.
 		if (!anchorsStatic)
 		{
 			if (minAnchor != null)
 			{
-				barMovementRange.min = base.transform.InverseTransformPoint(minAnchor.position).x;
+				float min = base.transform.InverseTransformPoint(minAnchor.position).x;
+				if (reverse) barMovementRange.max = min; else barMovementRange.min = min;
 			}
 			if (maxAnchor != null)
 			{
-				barMovementRange.max = base.transform.InverseTransformPoint(maxAnchor.position).x;
+				float max = base.transform.InverseTransformPoint(maxAnchor.position).x;
+				if (reverse) barMovementRange.min = max; else barMovementRange.max = max;
 			}
 		}
 		float ratio = trackValue.GetRatio();
@@ -136,8 +139,9 @@ public class HUDStatBar : MonoBehaviour
 		}
 		else if (valueColours.Length != 0)
 		{
+			// Below the lowest threshold the sprite's original colour applies.
 			ValueColour valueColour = Array.FindLast(valueColours, (ValueColour c) => c.value <= ratio);
-			barSprite.color = valueColour.colour;
+			barSprite.color = (valueColour != null) ? valueColour.colour : cachedColour;
 		}
 		else
 		{

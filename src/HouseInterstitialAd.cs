@@ -73,8 +73,9 @@ public class HouseInterstitialAd : MonoBehaviour
     public bool IsAvailable()
     {
         // A maxClicks of zero or less means no limit. With maxClicks 3, the ad becomes unavailable
-        // after the third click.
-        return maxClicks <= 0 || clicks < maxClicks;
+        // after the third click. The saved count is read, so the prefab that the handler asks knows
+        // the clicks made on its shown copy, in this session or an earlier one.
+        return maxClicks <= 0 || SecurePrefs.ReadInt(AD_CLICKED_KEY + ID, 0) < maxClicks;
     }
 
     public void Close()

@@ -8,8 +8,8 @@ public class InputManager : Singleton<InputManager>
 	// Input info
     private InputType inputType;
     /// <summary>
-    /// Chosen by SetInputType; left null if the type is None or unmatched, and Update would then
-    /// throw when it calls it.
+    /// Chosen by SetInputType; left null if the type is None or unmatched, and Update then reads no
+    /// input.
     /// </summary>
     private System.Func<bool> GetInputInfo;
     public bool isInputValid { get; private set; }
@@ -52,7 +52,7 @@ public class InputManager : Singleton<InputManager>
         bool wasValid = isInputValid;
         // Start and end events fire only on a change of validity, so a held two-finger touch
         // raises InputStartEvent once.
-        isInputValid = GetInputInfo();
+        isInputValid = GetInputInfo != null && GetInputInfo();
 
         if (isInputValid)
         {

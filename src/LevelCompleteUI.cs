@@ -43,10 +43,12 @@ public class LevelCompleteUI : MonoBehaviour {
 	}
 
 	void HandleLevelCompleteEvent () {
+		StopAllCoroutines ();
 		StartCoroutine (ShowLevelName ());
 	}
 
 	void HandlePlayStartEvent () {
+		StopAllCoroutines ();
 		StartCoroutine (ShowLevelName ());
 	}
 
@@ -55,8 +57,8 @@ public class LevelCompleteUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Any banner already showing is hidden first; clearing showing also ends an older coroutine's
-	/// wait early, so only the newest banner stays up.
+	/// Any banner already showing is hidden first. Its coroutine was stopped before this one
+	/// started, so only the newest banner stays up; clearing showing ends the wait on a game over.
 	/// </summary>
 	IEnumerator ShowLevelName () {
 

@@ -618,8 +618,8 @@ public class Line : Singleton<Line>
     }
 
     /// <summary>
-    /// Moves the follower by as much as the currently highest control point has scrolled since this
-    /// call, so it stays fixed to the line.
+    /// Moves the follower each frame by as much as the currently highest control point scrolled in
+    /// that frame, so it stays fixed to the line.
     /// </summary>
     public IEnumerator Follow(Transform follower)
     {
@@ -629,6 +629,7 @@ public class Line : Singleton<Line>
         while (follower != null && follower.gameObject.activeSelf)
         {
 			follower.localPosition += Time.timeScale * new Vector3(0f,GetControlPointPosition(controlPoint) - offset, 0f);
+			offset = GetControlPointPosition(controlPoint);
 			
             yield return null;
         }

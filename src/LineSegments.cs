@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class LineSegments : MonoBehaviour
 {
@@ -33,7 +34,7 @@ public class LineSegments : MonoBehaviour
 
 				// Each entry is "x:y". x is a 0..1 ratio mapped into the line's magnitude range,
 				// and y is used as written.
-				points[j] = new Vector2(Singleton<Line>.Instance.magnitude.GetValue(float.Parse(coords[0])), float.Parse(coords[1]));
+				points[j] = new Vector2(Singleton<Line>.Instance.magnitude.GetValue(float.Parse(coords[0], CultureInfo.InvariantCulture)), float.Parse(coords[1], CultureInfo.InvariantCulture));
 			}
 
 			segmentList.Add(points);

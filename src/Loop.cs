@@ -302,7 +302,7 @@ public class Loop : Singleton<Loop>
                     joiningLine.SetColor(trackDistance.colour);
                 else if (Singleton<ModeManager>.Instance.current.modifiers.closeTrackingBonus.progress.IsMax())
                     joiningLine.SetColor(bonusJoinColour);
-                else
+                else if (trackDistance != null)
                     joiningLine.SetColor(trackDistance.colour);
 
 
@@ -350,6 +350,7 @@ public class Loop : Singleton<Loop>
         // Runs when dragging is cleared by input end or by EnableDrag, and resets the connection
         // visuals.
         joiningLine.active = false;
+        prevTrackType = currentTrackType;
         currentTrackType = TrackType.None;
         joinParticle.gameObject.SetActive(false);
 
@@ -397,12 +398,13 @@ public class Loop : Singleton<Loop>
     }
 
     /// <summary>
-    /// Clearing dragging also ends any Drag and AnimateJoin loops that are running.
+    /// Disabling clears dragging, which also ends any Drag and AnimateJoin loops that are running;
+    /// enabling leaves a running drag to go on.
     /// </summary>
     void EnableDrag(bool state)
     {
         dragEnabled = state;
-        dragging = false;
+        dragging = dragging && state;
     }
 
     void Activate()
@@ -410,8 +412,8 @@ public class Loop : Singleton<Loop>
         EnableDrag(true);
 
         // Input already held at activation starts a drag straight away, without waiting for a new
-        // touch.
-        if (Singleton<InputManager>.Instance.isInputValid)
+        // touch, unless its drag is still running.
+        if (!dragging && Singleton<InputManager>.Instance.isInputValid)
         {
             StartCoroutine(Drag());
         }

@@ -47,6 +47,8 @@ public class MovementTutorial : MonoBehaviour {
             Singleton<Loop>.Instance.ConnectionChangeEvent -= HandleConnectionChangeEvent;
             Singleton<Loop>.Instance.LineHitEvent -= HandleLineHitEvent;
         }
+
+        playButton.OnClick -= HandlePlayClicked;
     }
 
     /// <summary>

@@ -19,7 +19,9 @@ public class ParticleIgnoreTimescale : MonoBehaviour
 
     public void OnEnable()
     {
-        // Play is called on every enable because OnDisable rewinds the system.
+        // Play is called on every enable because OnDisable rewinds the system. The clock restarts too,
+        // so the first step does not cover the time spent disabled.
+        _timeAtLastFrame = Time.realtimeSinceStartup;
         _particleSystem.Play();
     }
 

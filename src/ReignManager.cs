@@ -67,6 +67,7 @@ public class ReignManager : Singleton<ReignManager>
         ScoreDesc.ReignScores_UserKey = "YOUR_USER_KEY";
         ScoreDesc.LeaderboardDescs = leaderboards;
         ScoreDesc.AchievementDescs = achievements;
+        Reign.ScoreManager.Init(ScoreDesc, createdCallback);
     }
 
     public Reign.LeaderboardDesc[] GetLeaderboards()

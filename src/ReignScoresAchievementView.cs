@@ -55,6 +55,7 @@ public class ReignScoresAchievementView : MonoBehaviour {
 		closeButton.OnClick += Close;
 
 		Singleton<InputManager>.Instance.BackEvent += Close;
+		Singleton<LeaderboardManager>.Instance.AchievementsLoadedEvent += LoadedAchievementHandler;
 	}
 
 	void AuthenticateCallback (bool success) {
@@ -127,9 +128,10 @@ public class ReignScoresAchievementView : MonoBehaviour {
 
 	public void Close () {
 
-		// The stored native-view callback is always told the view closed successfully.
+		// The stored native-view callback is told once that the view closed successfully.
 		if (doneCallback != null) {
 			doneCallback (true, string.Empty);
+			doneCallback = null;
 		}
 
 		gameObject.SetActive (false);

@@ -1,6 +1,7 @@
 // One test a job of JOBS.md, each through the host's scene and commands, asserting on what the player would see.
 using System.IO;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -76,7 +77,8 @@ namespace Tests
             Assert.Contains("(0.50,0.50,0.50)", Status());
         }
 
-        // Job 5: the line touching a finger: hit sound, vibration when allowed, red line, a pooled hit effect, no connection until a lift.
+        // Job 5: the line touching a finger: hit sound, vibration when allowed, red line, a pooled hit effect that moves with the
+        // line at its pace, no connection until a lift.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -93,6 +95,9 @@ namespace Tests
             Assert.Equal(vibration, log.Contains("vibrate"));
             Assert.Contains("line Hit (1.00,0.20,0.20)", Status());
             Assert.Equal("[pooled]", At("PoolManager/HitEffect"));
+            var effect = PoolManager.Instance.GetComponentInChildren<PoolParticle>().transform;
+            float[] y = Enumerable.Range(0, 3).Select(i => { if (i > 0) Wait(1 / 6f); return effect.position.y; }).ToArray();
+            Assert.InRange((y[1] - y[2]) / (y[0] - y[1]), 0.9f, 1.1f);
             Hold(1);
             Assert.Contains("connection None", Status());
             Do("lift", "wait 0.2");
@@ -269,7 +274,8 @@ namespace Tests
             Assert.NotNull(At("MainMenu/playButton"));
         }
 
-        // Job 12: first-run tutorials in order (GameStart, Movement with its banner, LineHit, StayTogether), and the help button.
+        // Job 12: first-run tutorials in order (GameStart, Movement with its banner and a Play button armed by a let-go, also after
+        // the tutorial is enabled again, LineHit, StayTogether), and the help button.
         [Fact]
         public void Tutorials()
         {
@@ -287,7 +293,12 @@ namespace Tests
             Assert.Equal("\"Too far apart\"  [tween BottomIn]", At("MovementTutorial/banner/text"));
             Do("lift", "wait 0.2");
             Assert.Equal("\"Quick, Reconnect\"  [tween BottomIn]", At("MovementTutorial/banner/text"));
+            var movement = Object.FindObjectOfType<MovementTutorial>().gameObject;
+            movement.SetActive(false);
+            movement.SetActive(true);
             Do("click MovementTutorial/playButton");
+            Assert.Equal(GameState.Tutorial, State);
+            Do("touch 180 960 900 960", "wait 0.2", "lift", "wait 0.2", "click MovementTutorial/playButton");
             Assert.Equal(GameState.Start, State);
             StartPlay();
             Hold(1);
@@ -456,13 +467,18 @@ namespace Tests
         }
 
         // Job 21: the screenshot key writes numbered screenshots, numbered on after a new start; the debug overlay shows the frame
-        // rate and cycles the lights.
+        // rate (a property) or a field of its behaviour, and cycles the lights.
         [Fact]
         public void DebugTools()
         {
             Do("key S", "key S", "wait 1");
             Assert.True(File.Exists(Path.Combine(Dir, "screenshot1.png")) && File.Exists(Path.Combine(Dir, "screenshot2.png")));
             Assert.Equal("\"FPS 60\"", At("debug/frameRate"));
+            var interval = new GameObject("interval").AddComponent<tk2dTextMesh>();
+            interval.text = "every {0} s";
+            Scene.Set(interval.gameObject.AddComponent<DebugField>(), "targetBehaviour", Object.FindObjectOfType<DebugUI>(), "fieldName", "updateInterval");
+            Host.Frames(1);
+            Assert.Equal("every 0.5 s", interval.text);
             Assert.EndsWith("light on", Status());
             Do("click debug/lightsButton", "click debug/lightsButton");
             Assert.DoesNotContain("light on", Status());

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -331,6 +332,96 @@ namespace Tests
             Hold(11);
             Do("lift", "wait 5");
             Assert.Null(At("ShareTip/message"));
+        }
+
+        // Infinite level banner: a level reached while the last banner still shows keeps its own banner for its full time.
+        [Fact]
+        public void LevelBannerStaysForItsTime()
+        {
+            var levels = ModeManager.Instance.GetHandler<InfiniteModeHandler>().levels;
+            levels[1].startTime = 1;
+            Do("click MainMenu/playButton");
+            StartPlay();
+            Do("wait 2.5");
+            Assert.Equal("\"" + levels[1].caption + "\"  [tween In]", At("InfiniteHUD/levelComplete/caption"));
+            Do("wait 1");
+            Assert.EndsWith("[tween Out]", At("InfiniteHUD/levelComplete/caption"));
+        }
+
+        // Track distances from above 0: fingers closer than every band connect nothing, and the let-go still ends the drag.
+        [Fact]
+        public void FingersCloserThanEveryBand()
+        {
+            var bands = new[] { TrackType.Full, TrackType.None }.Select((type, i) => new TrackDistance { trackType = type, appliesFromDistance = 100 + 900 * i }).ToArray();
+            Scene.Set(Loop.Instance, "trackDistances", bands);
+            Do("click MainMenu/playButton");
+            StartPlay();
+            string log = Do("touch 20 960 70 960", "wait 0.2", "lift", "wait 0.2");
+            Assert.DoesNotContain("Exception", log);
+            Assert.Contains("connection None", Status());
+            Assert.Equal("\"Hold on! Keep both fingers down\"  [tween In]", At("warnings/text"));
+        }
+
+        // HUD bar: a reversed bar on moving anchors fills from the max anchor; below the lowest colour threshold it keeps its own colour.
+        [Fact]
+        public void ReversedBarOnMovingAnchors()
+        {
+            var g = new GameObject("bar");
+            g.SetActive(false);
+            var fill = new GameObject("fill").AddComponent<tk2dSprite>();
+            Transform min = new GameObject("min").transform, max = new GameObject("max").transform;
+            foreach (var t in new[] { fill.transform, min, max }) t.parent = g.transform;
+            min.localPosition = new Vector3(10, 0, 0);
+            max.localPosition = new Vector3(200, 0, 0);
+            var bar = g.AddComponent<HUDStatBar>();
+            Scene.Set(bar, "barSprite", fill, "minAnchor", min, "maxAnchor", max, "barMovementRange", new FloatRange(0, 0), "anchorsStatic", false,
+                "reverse", true, "valueColours", new[] { new ValueColour { value = 0.5f, colour = Color.red } });
+            bar.trackValue = new ClampedValue(0.25f, 0, 1);
+            g.SetActive(true);
+            string log = During(() => Host.Frames(2));
+            Assert.Equal(152.5f, fill.transform.localPosition.x, 3);
+            Assert.Equal(Color.white, fill.color);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        // Particles on real time: an effect enabled again while paused steps from then on, not over the time it was off.
+        [Fact]
+        public void PausedParticlesStepFromTheirEnable()
+        {
+            var effect = new GameObject("effect").AddComponent<ParticleIgnoreTimescale>();
+            effect.GetComponent<ParticleSystem>().duration = 1;
+            effect.gameObject.SetActive(false);
+            Wait(2);
+            Time.timeScale = 0;
+            effect.gameObject.SetActive(true);
+            Wait(0.5f);
+            Assert.True(effect.gameObject.activeSelf);
+            Wait(0.6f);
+            Assert.False(effect.gameObject.activeSelf);
+        }
+
+        // Line segments: "x:y" points read the same under a locale with a decimal comma.
+        [Fact]
+        public void LineSegmentsReadDotDecimals()
+        {
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources"), name = "segments-" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, name + ".csv"), "pointData\n0.5:0.25;;1:0.75\n");
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var segments = new GameObject("segments").AddComponent<LineSegments>();
+                segments.segmentDataFile = name;
+                Host.Frames(1);
+                Assert.Equal(new[] { new Vector2(global::Line.Instance.magnitude.GetValue(0.5f), 0.25f), new Vector2(global::Line.Instance.magnitude.max, 0.75f) },
+                    segments.GetRandomSegment());
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+                File.Delete(Path.Combine(dir, name + ".csv"));
+            }
         }
     }
 }
