@@ -114,12 +114,26 @@ public class HUDStatBar : MonoBehaviour
 			if (minAnchor != null)
 			{
 				float min = base.transform.InverseTransformPoint(minAnchor.position).x;
-				if (reverse) barMovementRange.max = min; else barMovementRange.min = min;
+				if (reverse)
+				{
+					barMovementRange.max = min;
+				}
+				else
+				{
+					barMovementRange.min = min;
+				}
 			}
 			if (maxAnchor != null)
 			{
 				float max = base.transform.InverseTransformPoint(maxAnchor.position).x;
-				if (reverse) barMovementRange.min = max; else barMovementRange.max = max;
+				if (reverse)
+				{
+					barMovementRange.min = max;
+				}
+				else
+				{
+					barMovementRange.max = max;
+				}
 			}
 		}
 		float ratio = trackValue.GetRatio();
