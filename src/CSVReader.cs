@@ -85,7 +85,7 @@ public class CSVReader
         {
             if (this.data[index][key] != null)
             {
-                return (T)((object)Convert.ChangeType(this.data[index][key], typeof(T)));
+                return (T)Convert.ChangeType(this.data[index][key], typeof(T));
             }
             return defaultValue;
         }

@@ -42,7 +42,7 @@ public class DebugUI : MonoBehaviour
 		{
 			// Average of the per-frame rates over at least updateInterval seconds. The sums then
 			// restart for the next window.
-			frameRate = accum / (float)frames;
+			frameRate = accum / frames;
 			timeLeft = updateInterval;
 			accum = 0f;
 			frames = 0;

@@ -85,7 +85,7 @@ public class GameOverUI : MonoBehaviour
         // event that opened this screen has also reached the achievements.
         if (Singleton<AchievementsManager>.Instance.achievementInRun && !Singleton<LeaderboardManager>.Instance.IsLoggedIn())
         {
-            loginAchievementPopup = Instantiate(loginAchievementPopupPrefab) as GameObject;
+            loginAchievementPopup = Instantiate(loginAchievementPopupPrefab);
         }
         inputGuard.SetActive(false);
     }

@@ -39,7 +39,7 @@ public class ManagedObject<T> where T : Component
 	{
 		if (instance == null)
 		{
-			SetInstance((T)GameObject.Instantiate(prefab));
+			SetInstance(GameObject.Instantiate(prefab));
 			
 			// The prefab's local transform is copied after parenting, so the instance sits the
 			// same way under its new parent.

@@ -117,7 +117,7 @@ public class PoolManager : Singleton<PoolManager> {
             spawned = Pools[po.PrefabName].Spawn();
         }
         else {
-            spawned = (GameObject)GameObject.Instantiate(go);
+            spawned = GameObject.Instantiate(go);
         }
         // Reparenting happens after the spawn; the overload without a parent uses the manager's
         // transform.

@@ -32,7 +32,7 @@ public class ReignScoresAchievementView : MonoBehaviour {
 
 		for (int i = 0; i < achievementInfo.Length; i++) {
 			// Widget prefabs are used in rotation; with two prefabs rows alternate between them.
-			AchievementInfoWidget widget = Instantiate (achievementWidgetPrefabs [prefabIndex]) as AchievementInfoWidget;
+			AchievementInfoWidget widget = Instantiate (achievementWidgetPrefabs [prefabIndex]);
 			widget.transform.parent = scrollArea.contentContainer.transform;
 			// Each widget is centred in its slot: with offset 1 the first sits at y = -0.5 and the
 			// second at -1.5.

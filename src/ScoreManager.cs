@@ -38,7 +38,7 @@ public class ScoreManager : Singleton<ScoreManager>
 
     public float GetScore()
     {
-        return (float)GameManager.Instance.time;
+        return GameManager.Instance.time;
     }
 
     public float GetBestScore()

@@ -75,7 +75,7 @@ public class TimeAttackMenu : MonoBehaviour {
 
 		for (int i = 0; i < catLevels.Length; i++) {
 
-			TimeAttackLevelButton button = Instantiate (levelSelectPrefab) as TimeAttackLevelButton;
+			TimeAttackLevelButton button = Instantiate (levelSelectPrefab);
 			button.transform.parent = levelSelectionParent;
 			// Buttons stack downward, buttonOffset apart; with offset 1 the third button sits at y
 			// = -2.

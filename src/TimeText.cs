@@ -30,6 +30,6 @@ public class TimeText : MonoBehaviour {
         minutesTextMesh.text = string.Format("{0:D2}", t.Minutes);
         secondsTextMesh.text = string.Format("{0:D2}", t.Seconds);
         // Milliseconds / 10 gives hundredths, clamped to two digits.
-        millisecondsTextMesh.text = string.Format("{0:00}", Mathf.Clamp((float)(t.Milliseconds * 0.1f), 0f, 99f));
+        millisecondsTextMesh.text = string.Format("{0:00}", Mathf.Clamp(t.Milliseconds * 0.1f, 0f, 99f));
     }
 }

@@ -52,7 +52,7 @@ public class TutorialManager : Singleton<TutorialManager> {
 			// even if never closed.
 			info.isSeen = true;
 			currentTutorial = info;
-			GameObject prefab = Instantiate(info.prefab) as GameObject;
+			GameObject prefab = Instantiate(info.prefab);
 			SaveSettings();
 			StartCoroutine(ClearTut(prefab));
 			return prefab;

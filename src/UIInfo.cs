@@ -7,7 +7,7 @@ public class UIInfo {
 
     public GameObject Show () {
         if (instance == null) {
-            instance = GameObject.Instantiate(prefab) as GameObject;
+            instance = GameObject.Instantiate(prefab);
             // Parented to the UIManager's parent, keeping the prefab's own z as local depth.
             instance.transform.parent = Singleton<UIManager>.Instance.transform.parent;
             instance.transform.localPosition = new Vector3(0f, 0f, prefab.transform.position.z);
