@@ -124,7 +124,7 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 			var info = achievementDict[name];
 			// Stepped achievements submit 1 and others submit 0. Stepped ones are never added to
 			// achievedAchievements, so they are submitted again on every call.
-			var percant = info.stepped ? 1 : 0;
+			var steps = info.stepped ? 1 : 0;
 			if (info.stepped) {
 				Debug.Log(string.Format("Stepping achievement \"{0}\", {1} time", info.name, 1));
 			} else {
@@ -134,7 +134,7 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 				}
 				Debug.Log(string.Format("Unlocking achievement \"{0}\"", info.name));
 			}
-			Singleton<LeaderboardManager>.Instance.SubmitAchievement(info.achievementID, percant, info.steps);
+			Singleton<LeaderboardManager>.Instance.SubmitAchievement(info.achievementID, steps, info.steps);
 		}
 	}
 
@@ -150,7 +150,7 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 			Debug.LogWarning(string.Format("Cannot find achievement \"{0}\"", name));
 		} else {
 			var info = achievementDict[name];
-			var percant = info.stepped ? 1 : 0;
+			var steps = info.stepped ? 1 : 0;
 			if (info.stepped) {
 				Debug.Log(string.Format("Queuing stepped achievement \"{0}\", {1} time", info.name, 1));
 			} else {
@@ -160,7 +160,7 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 				}
 				Debug.Log(string.Format("queuing achievement \"{0}\"", info.name));
 			}
-			Singleton<LeaderboardManager>.Instance.CacheAchievement(info.achievementID, percant, info.steps);
+			Singleton<LeaderboardManager>.Instance.CacheAchievement(info.achievementID, steps, info.steps);
 		}
 	}
 	public AchievementInfo[] GetAchievementDefinitions () {

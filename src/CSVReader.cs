@@ -25,46 +25,46 @@ public class CSVReader
 			Debug.LogError("Failed to load resource file: " + resourceFile);
 			return;
 		}
-		List<string> list = textAsset.text.Split(new char[]
+		List<string> lines = textAsset.text.Split(new char[]
 		{
 			"\n"[0]
 		}).ToList<string>();
 		// A file needs a header line and at least one more line to hold data.
-		if (list.Count < 2)
+		if (lines.Count < 2)
 		{
 			return;
 		}
-		List<string> list2 = list[0].Split(new char[]
+		List<string> headers = lines[0].Split(new char[]
 		{
 			","[0]
 		}).ToList<string>();
 		this.data = new List<Dictionary<string, object>>();
-		for (int i = 1; i < list.Count; i++)
+		for (int i = 1; i < lines.Count; i++)
 		{
 			// This skips '#' comment lines and near-empty lines, such as a lone '\r'.
-			if (list[i].Length >= 2 && !list[i].StartsWith("#"))
+			if (lines[i].Length >= 2 && !lines[i].StartsWith("#"))
 			{
-				Dictionary<string, object> dictionary = new Dictionary<string, object>();
-				List<string> list3 = list[i].Split(new char[]
+				Dictionary<string, object> row = new Dictionary<string, object>();
+				List<string> cells = lines[i].Split(new char[]
 			    {
 				    ","[0]
 			    }).ToList<string>();
 				// A row with fewer cells than the header throws, and extra cells are ignored.
-				for (int j = 0; j < list2.Count; j++)
+				for (int j = 0; j < headers.Count; j++)
 				{
-					string text = list3[j].Trim();
+					string cell = cells[j].Trim();
 					// A value such as "a;;b" is stored as the string[] {"a","b"}.
-					if (text.Contains(";;"))
+					if (cell.Contains(";;"))
 					{
 						// Duplicate header names make Add throw.
-						dictionary.Add(list2[j].Trim(), Regex.Split(text, ";;"));
+						row.Add(headers[j].Trim(), Regex.Split(cell, ";;"));
 					}
 					else
 					{
-						dictionary.Add(list2[j].Trim(), text);
+						row.Add(headers[j].Trim(), cell);
 					}
 				}
-				this.data.Add(dictionary);
+				this.data.Add(row);
 			}
 		}
 	}

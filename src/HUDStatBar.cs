@@ -141,13 +141,13 @@ public class HUDStatBar : MonoBehaviour
 		barSprite.transform.localPosition = new Vector3(x, cachedBarPosition.y, cachedBarPosition.z);
 		// The sign of the change since the last update selects the flash colour. An increase wins
 		// over a decrease, then the value thresholds apply, then the sprite's original colour.
-		float num = ratio - previousRatio;
+		float change = ratio - previousRatio;
 		previousRatio = ratio;
-		if (changeColourWithIncrease && num > 0f)
+		if (changeColourWithIncrease && change > 0f)
 		{
 			barSprite.color = positiveChangeColor;
 		}
-		else if (changeColourWithDecrease && num < 0f)
+		else if (changeColourWithDecrease && change < 0f)
 		{
 			barSprite.color = negativeChangeColor;
 		}

@@ -272,13 +272,13 @@ public class Loop : Singleton<Loop>
             {
                 // Only the first six hits are examined. The first one tagged Line gives the point
                 // where the beam crosses the line.
-                int columns = Physics2D.LinecastNonAlloc(trackPoint1.localPosition, trackPoint2.localPosition, hits, interactionLayers);
+                int hitCount = Physics2D.LinecastNonAlloc(trackPoint1.localPosition, trackPoint2.localPosition, hits, interactionLayers);
 
 
                 bool validHit = false;
                 float hitFraction = 0;
 
-                for (int i = 0; i < columns; ++i)
+                for (int i = 0; i < hitCount; ++i)
                 {
                     validHit = hits[i].collider.CompareTag("Line");
 

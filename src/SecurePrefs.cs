@@ -34,42 +34,42 @@ public static class SecurePrefs
     }
 
     #region Writing
-    public static void SaveInt(string key, int hashValue)
+    public static void SaveInt(string key, int value)
     {
-        PlayerPrefs.SetInt(key, hashValue);
+        PlayerPrefs.SetInt(key, value);
         PlayerPrefs.SetString(key + "_hash", GetHash(string.Format(
-            "{0}_{1}", key , hashValue)));
+            "{0}_{1}", key , value)));
     }
 
-    public static void SaveString(string key, string hashValue)
+    public static void SaveString(string key, string value)
     {
-        PlayerPrefs.SetString(key, hashValue);
+        PlayerPrefs.SetString(key, value);
         PlayerPrefs.SetString(key + "_hash", GetHash(string.Format(
-            "{0}_{1}", key , hashValue)));
+            "{0}_{1}", key , value)));
     }
 
-    public static void SaveFloat(string key, float hashValue)
+    public static void SaveFloat(string key, float value)
     {
-        PlayerPrefs.SetFloat(key, hashValue);
+        PlayerPrefs.SetFloat(key, value);
         // R formatting writes a float that parses back exactly, so the read side produces the same
         // string to hash.
         PlayerPrefs.SetString(key + "_hash", GetHash(string.Format(
-            "{0}_{1:R}", key , hashValue)));
+            "{0}_{1:R}", key , value)));
     }
 
-    public static void SaveDateTime(string key, DateTime hashValue)
+    public static void SaveDateTime(string key, DateTime value)
     {
         // DateTime and bool are stored as text from ToString() and hashed from that same text.
-        PlayerPrefs.SetString(key, hashValue.ToString());
+        PlayerPrefs.SetString(key, value.ToString());
         PlayerPrefs.SetString(key + "_hash", GetHash(string.Format(
-            "{0}_{1}", key , hashValue.ToString())));
+            "{0}_{1}", key , value.ToString())));
     }
 
-    public static void SaveBool(string key, bool hashValue)
+    public static void SaveBool(string key, bool value)
     {
-        PlayerPrefs.SetString(key, hashValue.ToString());
+        PlayerPrefs.SetString(key, value.ToString());
         PlayerPrefs.SetString(key + "_hash", GetHash(string.Format(
-            "{0}_{1}", key , hashValue.ToString())));
+            "{0}_{1}", key , value.ToString())));
     }
     #endregion
 

@@ -52,10 +52,10 @@ public class TutorialManager : Singleton<TutorialManager> {
 			// even if never closed.
 			info.isSeen = true;
 			currentTutorial = info;
-			GameObject prefab = Instantiate(info.prefab);
+			GameObject tutorial = Instantiate(info.prefab);
 			SaveSettings();
-			StartCoroutine(ClearTut(prefab));
-			return prefab;
+			StartCoroutine(ClearTut(tutorial));
+			return tutorial;
 		} else {
 			return null;
 		}

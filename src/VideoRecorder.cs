@@ -31,17 +31,17 @@ public class VideoRecorder : Singleton<VideoRecorder> {
 			cameras = Camera.allCameras;
 		}
 		
-		iVidCapProVideo[] temp = new iVidCapProVideo[cameras.Length];
+		iVidCapProVideo[] videoCameras = new iVidCapProVideo[cameras.Length];
 		for (int i = 0; i < cameras.Length; i++) {
 			// Check if the camera has a videocam
-			temp[i] = cameras[i].GetComponent<iVidCapProVideo>();
+			videoCameras[i] = cameras[i].GetComponent<iVidCapProVideo>();
 			// If not, add one
-			if (temp[i] == null) {
+			if (videoCameras[i] == null) {
 				// Capture needs an iVidCapProVideo on each camera, so one is added where missing.
-				temp[i] = cameras[i].gameObject.AddComponent<iVidCapProVideo>();
+				videoCameras[i] = cameras[i].gameObject.AddComponent<iVidCapProVideo>();
 			}
 		}
-		vr.videoCameras = temp;
+		vr.videoCameras = videoCameras;
 		#endregion
 		
 		// Register delegates
