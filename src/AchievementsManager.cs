@@ -126,7 +126,7 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 			// achievedAchievements, so they are submitted again on every call.
 			var steps = info.stepped ? 1 : 0;
 			if (info.stepped) {
-				Debug.Log(string.Format("Stepping achievement \"{0}\", {1} time", info.name, 1));
+				Debug.Log(string.Format("Stepping achievement \"{0}\", {1} time", info.name, steps));
 			} else {
 				if (!achievedAchievements.Contains(name)) {
 					achievementInRun = true;
@@ -152,7 +152,7 @@ public class AchievementsManager : Singleton<AchievementsManager> {
 			var info = achievementDict[name];
 			var steps = info.stepped ? 1 : 0;
 			if (info.stepped) {
-				Debug.Log(string.Format("Queuing stepped achievement \"{0}\", {1} time", info.name, 1));
+				Debug.Log(string.Format("Queuing stepped achievement \"{0}\", {1} time", info.name, steps));
 			} else {
 				if (!achievedAchievements.Contains(name)) {
 					achievementInRun = true;

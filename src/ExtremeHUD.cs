@@ -11,7 +11,6 @@ public class ExtremeHUD : MonoBehaviour
 	private void Awake()
 	{
 		pauseButton.OnClick += Singleton<GameManager>.Instance.Pause;
-		ExtremeModeHandler handler = Singleton<ModeManager>.Instance.GetHandler<ExtremeModeHandler>();
 	}
 
 	private void OnEnable()

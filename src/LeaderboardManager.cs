@@ -183,7 +183,6 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
                 Debug.Log(string.Format("Submit cached value to key {0}: {1}", ID, value));
 
                 int optionalValue = SecurePrefs.ReadInt(ID + optionalValueKeySuffix, -1);
-                string cachedKey = ID + string.Empty;
 
                 // Removal happens only in the success callback; failed entries stay cached for the
                 // next flush.
@@ -191,10 +190,10 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
                 {
                     if (success)
                     {
-                        Debug.Log(string.Format("Successfully submitted cached value to key {0}: {1}", cachedKey, value));
-                        RemoveCachedKey(cachedKey);
+                        Debug.Log(string.Format("Successfully submitted cached value to key {0}: {1}", ID, value));
+                        RemoveCachedKey(ID);
                     }
-                }, cachedKey, value, optionalValue);
+                }, ID, value, optionalValue);
             } else {
                 RemoveCachedKey(ID);
             }

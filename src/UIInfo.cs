@@ -26,6 +26,6 @@ public class UIInfo {
     }
 
     public bool IsShowing () {
-        return instance != null && instance.activeSelf ? true : false;
+        return instance != null && instance.activeSelf;
     }
 }

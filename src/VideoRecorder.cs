@@ -137,7 +137,7 @@ public class VideoRecorder : Singleton<VideoRecorder> {
 		recorderState = RecorderState.Saving;
 		
 		int asyncProcessID;
-		var result = vr.EndRecordingSession(iVidCapPro.VideoDisposition.Save_Video_To_Documents, out asyncProcessID);
+		vr.EndRecordingSession(iVidCapPro.VideoDisposition.Save_Video_To_Documents, out asyncProcessID);
 		
 		ActivateCameras(false);
 	}
