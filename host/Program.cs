@@ -1,4 +1,4 @@
-// The start: loads the scene and runs frames on commands from a file or standard input (DESIGN.md section 7).
+// The start: loads the scene and runs frames on commands from a file or standard input.
 using System;
 using System.IO;
 using UnityEngine;

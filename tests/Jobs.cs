@@ -1,4 +1,4 @@
-// One test a job of JOBS.md, each through the host's scene and commands, asserting on what the player would see.
+// One test a job of the game, each through the host's scene and commands, asserting on what the player would see.
 using System.IO;
 using System.Linq;
 using Host;
@@ -9,7 +9,7 @@ namespace Tests
 {
     public class Jobs : Game
     {
-        // Job 1: the app opens on the main menu with the first available mode, then with the last-played one.
+        // The app opens on the main menu with the first available mode, then with the last-played one.
         [Fact]
         public void Start()
         {
@@ -21,7 +21,7 @@ namespace Tests
             Assert.EndsWith("[button]", At("MainMenu/playButton"));
         }
 
-        // Job 2: ◀ ▶ cycle the modes with wrapping, show and save the mode; an unavailable mode greys and disables Play.
+        // ◀ ▶ cycle the modes with wrapping, show and save the mode; an unavailable mode greys and disables Play.
         [Fact]
         public void ChooseMode()
         {
@@ -36,7 +36,7 @@ namespace Tests
             Assert.EndsWith("[button, no input]", At("MainMenu/playButton"));
         }
 
-        // Job 3: Play opens the game-start screen with the best time; play waits for both pads, then the HUD clock runs.
+        // Play opens the game-start screen with the best time; play waits for both pads, then the HUD clock runs.
         [Fact]
         public void StartRun()
         {
@@ -53,7 +53,7 @@ namespace Tests
             Assert.StartsWith("00:01.", Clock("InfiniteHUD/time"));
         }
 
-        // Job 4: still fingers across the line connect; the distance bands and their colours; the boost; letting go disconnects.
+        // Still fingers across the line connect; the distance bands and their colours; the boost; letting go disconnects.
         [Fact]
         public void HoldConnection()
         {
@@ -77,7 +77,7 @@ namespace Tests
             Assert.Contains("(0.50,0.50,0.50)", Status());
         }
 
-        // Job 5: the line touching a finger: hit sound, vibration when allowed, red line, a pooled hit effect that moves with the
+        // The line touching a finger: hit sound, vibration when allowed, red line, a pooled hit effect that moves with the
         // line at its pace, no connection until a lift.
         [Theory]
         [InlineData(true)]
@@ -105,7 +105,7 @@ namespace Tests
             Assert.Contains("connection Full", Status());
         }
 
-        // Job 6: Infinite drains the charge while apart until game over; time, new best or old best; best saved, score cached;
+        // Infinite drains the charge while apart until game over; time, new best or old best; best saved, score cached;
         // the sign-in popup after a run that unlocked an achievement while signed out; Retry, Back.
         [Fact]
         public void GameOver()
@@ -138,7 +138,7 @@ namespace Tests
             Assert.Equal("\"Infinite\"", At("MainMenu/modeText"));
         }
 
-        // Job 7: Infinite levels: the time to the next level after game over; a warning colour before it, its caption when reached,
+        // Infinite levels: the time to the next level after game over; a warning colour before it, its caption when reached,
         // the progress bar; "game complete" after the last.
         [Fact]
         public void InfiniteLevels()
@@ -171,7 +171,7 @@ namespace Tests
             return (float)System.TimeSpan.ParseExact(clock, @"mm\:ss\.ff", System.Globalization.CultureInfo.InvariantCulture).TotalSeconds;
         }
 
-        // Job 8: the level menu (categories, stars, locks), a run to the level's distance with the HUD's stars, the result's stars and Next.
+        // The level menu (categories, stars, locks), a run to the level's distance with the HUD's stars, the result's stars and Next.
         [Fact]
         public void TimeAttack()
         {
@@ -202,7 +202,7 @@ namespace Tests
             Assert.StartsWith("[stars 1.00 1.00", At("LevelButton/starDisplay"));
         }
 
-        // Job 9: the pause button or Back pauses (time stops, pause menu); Resume goes on, Replay starts afresh, End returns to the menu.
+        // The pause button or Back pauses (time stops, pause menu); Resume goes on, Replay starts afresh, End returns to the menu.
         [Fact]
         public void Pause()
         {
@@ -228,7 +228,7 @@ namespace Tests
             Assert.Equal("\"Infinite\"", At("MainMenu/modeText"));
         }
 
-        // Job 10: volumes apply at once; toggles saved on close and back on the next start; Reset (its defaults shown and
+        // Volumes apply at once; toggles saved on close and back on the next start; Reset (its defaults shown and
         // saved) and Logout after a confirm; Restore.
         [Fact]
         public void Settings()
@@ -259,7 +259,7 @@ namespace Tests
             Assert.Contains("store: restore found nothing", Do("click Settings/restoreButton"));
         }
 
-        // Job 11: Credits close with Close or Back; Privacy opens the policy address.
+        // Credits close with Close or Back; Privacy opens the policy address.
         [Fact]
         public void Credits()
         {
@@ -274,7 +274,7 @@ namespace Tests
             Assert.NotNull(At("MainMenu/playButton"));
         }
 
-        // Job 12: first-run tutorials in order (GameStart, Movement with its banner and a Play button armed by a let-go, also after
+        // First-run tutorials in order (GameStart, Movement with its banner and a Play button armed by a let-go, also after
         // the tutorial is enabled again, LineHit, StayTogether), and the help button.
         [Fact]
         public void Tutorials()
@@ -315,7 +315,7 @@ namespace Tests
             Assert.StartsWith("\"Keep your fingers close", At("StayTogetherTutorial/first"));
         }
 
-        // Job 13: with warnings on, a let-go or a hit in play shows the banner, cleared when the connection returns; off, nothing shows.
+        // With warnings on, a let-go or a hit in play shows the banner, cleared when the connection returns; off, nothing shows.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -336,7 +336,7 @@ namespace Tests
             Assert.Equal(warnings ? "\"Line hit! Let go and try again\"  [tween In]" : "\"\"", At("warnings/text"));
         }
 
-        // Job 14: game overs, distance and hits are counted and saved; Doppled fires, FarAway is queued; cached while signed out, sent on sign-in.
+        // Game overs, distance and hits are counted and saved; Doppled fires, FarAway is queued; cached while signed out, sent on sign-in.
         [Fact]
         public void Achievements()
         {
@@ -360,7 +360,7 @@ namespace Tests
             Assert.Contains("  achievement_far_away: " + (Log.ToString().Split("Queuing stepped achievement \"FarAway\"").Length - 1) + " steps", log);
         }
 
-        // Job 15: silent sign-in at start fails; a score cached while signed out goes out when the leaderboards button signs in.
+        // Silent sign-in at start fails; a score cached while signed out goes out when the leaderboards button signs in.
         [Fact]
         public void Leaderboards()
         {
@@ -375,7 +375,7 @@ namespace Tests
             Assert.Contains("  leaderboard_infinite: " + score, log);
         }
 
-        // Job 16: with recording on, game over tips the recording and Share offers the video; Tweet edits, refuses blank text and posts; Follow.
+        // With recording on, game over tips the recording and Share offers the video; Tweet edits, refuses blank text and posts; Follow.
         [Fact]
         public void Sharing()
         {
@@ -397,7 +397,7 @@ namespace Tests
             Assert.Contains("open URL twitter://user?screen_name=linegame", Do("click Credits/followButton"));
         }
 
-        // Job 17: Buy asks the store (unpaid: nothing changes; paid: the toggled objects hide); the button animates out and in with the game.
+        // Buy asks the store (unpaid: nothing changes; paid: the toggled objects hide); the button animates out and in with the game.
         [Fact]
         public void Store()
         {
@@ -414,7 +414,7 @@ namespace Tests
             Assert.Null(At("store/buyButton"));
         }
 
-        // Job 18: message and confirm dialogs show their text and run their callbacks; Back on the main menu asks to quit; Cancel, Quit.
+        // Message and confirm dialogs show their text and run their callbacks; Back on the main menu asks to quit; Cancel, Quit.
         [Fact]
         public void DialogsAndQuit()
         {
@@ -434,7 +434,7 @@ namespace Tests
             Assert.True(Host.Done);
         }
 
-        // Job 19: analytics reports: Game Opened, screens enabled, the rate button, play start and game over.
+        // Analytics reports: Game Opened, screens enabled, the rate button, play start and game over.
         [Fact]
         public void Analytics()
         {
@@ -450,7 +450,7 @@ namespace Tests
             Assert.Matches(@"&cd=Game\+Over\+?Enabled&", log);
         }
 
-        // Job 20: a run is recorded from game start to two seconds after game over into a dated folder; the share dialog reports no video.
+        // A run is recorded from game start to two seconds after game over into a dated folder; the share dialog reports no video.
         [Fact]
         public void Video()
         {
@@ -466,7 +466,7 @@ namespace Tests
             Assert.Equal("\"Kamcord is not supported on your device\"", At("MessageDialogue/message"));
         }
 
-        // Job 21: the screenshot key writes numbered screenshots, numbered on after a new start; the debug overlay shows the frame
+        // The screenshot key writes numbered screenshots, numbered on after a new start; the debug overlay shows the frame
         // rate (a property) or a field of its behaviour, and cycles the lights.
         [Fact]
         public void DebugTools()
@@ -488,7 +488,7 @@ namespace Tests
             Assert.Contains("ScreenShot: screenshot3.png", Do("key S", "frames 1"));
         }
 
-        // Job 22: saved values changed outside the game read back as failed: the saved mode and best time are ignored.
+        // Saved values changed outside the game read back as failed: the saved mode and best time are ignored.
         [Fact]
         public void SavedDataGuarded()
         {
